@@ -1,0 +1,48 @@
+/*
+ * Keeps the same items in one sorted dictionary per named property, each dictionary ordered by
+ * that property's value. The constructor fixes the property names; Add and Remove read each named
+ * property from the item by reflection and use its value as the key in that property's dictionary.
+ */
+using System.Linq;
+
+namespace RENVEVIK
+{
+    public class IndexedSortedSet<T>
+    {
+        private System.Collections.Generic.Dictionary<string, System.Collections.Generic.SortedDictionary<object, object>> indexedLists = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.SortedDictionary<object, object>>();
+
+        public IndexedSortedSet(string[] indeces)
+        {
+            foreach (string index in indeces)
+            {
+                indexedLists.Add(index, new System.Collections.Generic.SortedDictionary<object, object>());
+            }
+        }
+
+        public void Add(T item)
+        {
+            foreach (System.Collections.Generic.KeyValuePair<string, System.Collections.Generic.SortedDictionary<object, object>> pair in indexedLists)
+            {
+                // SortedDictionary.Add throws on a key already present, so no two items may share
+                // a value on any indexed property.
+                pair.Value.Add(typeof(T).GetProperty(pair.Key).GetValue(item, null), item);
+            }
+        }
+
+        public void Remove(T item)
+        {
+            foreach (System.Collections.Generic.KeyValuePair<string, System.Collections.Generic.SortedDictionary<object, object>> pair in indexedLists)
+            {
+                pair.Value.Remove(typeof(T).GetProperty(pair.Key).GetValue(item, null));
+            }
+        }
+
+        public int Count
+        {
+            get
+            {
+                return indexedLists.First().Value.Count;
+            }
+        }
+    }
+}
