@@ -2,8 +2,8 @@
  * Represents a signed whole number of any size as its decimal text and does arithmetic on that
  * text digit by digit, as done by hand. The operators turn operands into strings, call the static
  * string routines and wrap the answer in a new instance. Add and Subtract handle signs by trimming
- * '-' and calling each other; Multiply builds on Add, Pow on Multiply, and division on comparison,
- * + and -. Comparison and equality read the text directly, so they rely on it being canonical.
+ * '-' and calling each other; Multiply trims the signs, builds on Add and signs the product, Pow
+ * builds on Multiply, and division on comparison, + and -. Comparison and equality read the text directly, so they rely on it being canonical.
  */
 using System;
 
@@ -294,6 +294,13 @@ namespace RENVEVIK
         /// <returns>The result of the operation.</returns>
         public static string Multiply(string a, string b)
         {
+            // Signs are taken off both factors, and a nonzero product is negative when exactly one
+            // factor was.
+            if (a.StartsWith("-") || b.StartsWith("-"))
+            {
+                string product = Multiply(a.TrimStart(new char[] { '-' }), b.TrimStart(new char[] { '-' }));
+                return a.StartsWith("-") == b.StartsWith("-") || product == "0" ? product : "-" + product;
+            }
             // steps holds one partial product per digit of b, each starting as the zeros that
             // shift it: the digit k places from the right gets k zeros.
             string[] steps = new string[b.Length];
@@ -329,13 +336,14 @@ namespace RENVEVIK
             }
 
             // The partial products are summed with Add. For 12 * 34 the digit 4 gives "48", the
-            // digit 3 gives "360", and 0 + 48 + 360 = "408". Digits go through short.Parse, so a
-            // '-' sign makes it throw FormatException.
+            // digit 3 gives "360", and 0 + 48 + 360 = "408". A zero factor leaves only zeros, as
+            // "00" for 10 * 0, so leading zeros are trimmed.
             string result = "0";
             foreach (string number in steps)
                 result = Add(result, number);
 
-            return result;
+            result = result.TrimStart(new char[] { '0' });
+            return result == "" ? "0" : result;
         }
 
         /// <summary>
@@ -348,6 +356,10 @@ namespace RENVEVIK
         /// </returns>
         public static IntXS operator /(IntXS first, IntXS second)
         {
+            // A negative divisor divides the negated operands instead, whose quotient rounds down
+            // the same way.
+            if (second < 0)
+                return (0 - first) / (0 - second);
             // The quotient comes from doubling a copy of the divisor, and the count with it, while
             // first is larger, then taking off one divisor at a time while the copy exceeds first.
             IntXS secondTemp = new IntXS(second.ToString());
