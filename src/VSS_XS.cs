@@ -319,6 +319,11 @@ namespace RENVEVIK.DB
         #endregion
 
         /// <summary>
+        /// The name of the backend database.
+        /// </summary>
+        public override string Name { get { return actual.Name; } }
+
+        /// <summary>
         /// Returns all Tables in this Database.
         /// </summary>
         public override Table[] Tables
@@ -840,8 +845,8 @@ namespace RENVEVIK.DB
         /// </summary>
         public Column KeyColumn
         {
-            // Returns the first column flagged as key. First throws when no column is flagged.
-            get { return Columns.First(p => p.IsKey); }
+            // Returns the first column flagged as key, or null when no column is flagged.
+            get { return Columns.FirstOrDefault(p => p.IsKey); }
         }
         /// <summary>
         /// Returns all of the rows in the current Table.
@@ -957,7 +962,7 @@ namespace RENVEVIK.DB
         /// </summary>
         /// <param name="columnName">The name of the Column to index.</param>
         /// <returns>Returns the value stored in the specified column.</returns>
-        public object this[string columnName] { get { return this[Array.FindIndex(Owner.Columns, q => q.Name == columnName)]; } set { Owner.Owner.EditRow(this, new object[] { value }, new string[] { columnName }); this[Array.FindIndex(Owner.Columns, q => q.Name == columnName)] = value; } }
+        public object this[string columnName] { get { return this[Array.FindIndex(Owner.Columns, q => q.Name == columnName)]; } set { Owner.Owner.EditRow(this, new object[] { value }, new string[] { columnName }); values[Array.FindIndex(Owner.Columns, q => q.Name == columnName)] = value; } }
         /// <summary>
         /// Primary index into this row's data, uses a Column object. Gets or sets a value located in this row. If this value
         /// is edited by the 'setter', the value will edited in the underlying DataSource as follows:

@@ -64,7 +64,7 @@ namespace RENVEVIK.DB
             get
             {
                 Object[][] result = RunQuery($"SHOW TABLES FROM {Name}");
-                Table[] tables = new Table[result.Length];
+                Table[] tables = new Table[result.Length - defaultIndex];
                 for (int i = defaultIndex; i < result.Length; i++) tables[i - defaultIndex] = new Table_Actual(this, result[i][0].ToString());
                 return tables;
             }
@@ -108,7 +108,7 @@ namespace RENVEVIK.DB
         /// </summary>
         public static readonly Dictionary<string, Type> SQL_to_NET_types = new Dictionary<string, Type>()
         {
-            {"VARCHAR", typeof(string)}, {"CHAR", typeof(string)}, {"TEXT", typeof(string)},
+            {"TEXT", typeof(string)}, {"VARCHAR", typeof(string)}, {"CHAR", typeof(string)},
 
             {"TINYINT", typeof(sbyte)}, {"SMALLINT", typeof(short)}, {"MEDIUMINT", typeof(Int24)}, {"INT", typeof(int)}, {"BIGINT", typeof(long)},
 
@@ -315,8 +315,6 @@ namespace RENVEVIK.DB
             if (newColumnName == null) newColumnName = column.Name;
             if (newDataType == null) newDataType = column.Type;
             RunCommand($"ALTER TABLE {table.Name} CHANGE {column.Name} {newColumnName} {SQL_to_NET_types.First(p => p.Value == newDataType).Key};");
-            column.Name = newColumnName;
-            column.Type = newDataType;
         }
 
         internal override void EditColumn(Table table, String currentColumnName, string newColumnName = null, Type newDataType = null)
@@ -365,7 +363,7 @@ namespace RENVEVIK.DB
             RunParameterizedCommand(cmd, parameters.ToArray());
 
 
-            for (int i = 0; i < columnNames.Length; i++) toEdit[columnNames[i]] = newValues[i];
+            for (int i = 0; i < columnNames.Length; i++) toEdit.values[Array.FindIndex(columns, p => p.Name == columnNames[i])] = newValues[i];
         }
 
         internal override void EditRow(Row toEdit, object[] newValues, Column[] columns)
@@ -378,6 +376,8 @@ namespace RENVEVIK.DB
 
         internal override void EditTable(Table toEdit, String newName, String[] columnNames, Type[] columnTypes)
         {
+            if (!String.IsNullOrEmpty(newName) && newName != toEdit.Name) RunCommand($"RENAME TABLE {toEdit.Name} TO {newName};");
+            if (columnNames == null) return;
             Column[] oldCols = toEdit.Columns;
             Column[] newCols = new Column[columnNames.Length];
             
@@ -403,7 +403,7 @@ namespace RENVEVIK.DB
         internal override Column[] GetColumns(Table table)
         {
             Object[][] result = RunQuery($"EXPLAIN {Name}.{table.Name};");
-            Column[] columns = new Column[result.Length];
+            Column[] columns = new Column[result.Length - defaultIndex];
             for (int i = defaultIndex; i < result.Length; i++)
             {
                 Object[] current = result[i];
@@ -426,7 +426,7 @@ namespace RENVEVIK.DB
                 dt = SQL_to_NET_types[type.ToUpper()];
 
                 Column column = new Column_Actual(table, dt, name, primary, nullable);
-                columns[i] = column;
+                columns[i - defaultIndex] = column;
             }
             return columns;
         }
@@ -439,11 +439,11 @@ namespace RENVEVIK.DB
             if (limit > 0) q += $" LIMIT {limit}";
             q += ";";
             Object[][] values = RunQuery(q);
-            Row[] rows = new Row_Actual[values.Length];
-            for (int i = 0; i < values.Length; i++)
+            Row[] rows = new Row_Actual[values.Length - defaultIndex];
+            for (int i = defaultIndex; i < values.Length; i++)
             {
                 Row row = new Row_Actual(table, values[i]);
-                rows[i] = row;
+                rows[i - defaultIndex] = row;
             }
             return rows;
         }
@@ -456,7 +456,7 @@ namespace RENVEVIK.DB
         internal override Column NewColumn(Table table, string columnName, Type dataType, int index)
         {
             Column newColumn = new Column_Actual(table, dataType, columnName, false, true);
-            RunCommand($"ALTER TABLE {table.Name} ADD {columnName} {SQL_to_NET_types.First(p => p.Value == dataType).Key}{(index == 0 ? " FIRST" : " AFTER " + table.Columns[index - 1].Name)};");
+            RunCommand($"ALTER TABLE {table.Name} ADD {columnName} {SQL_to_NET_types.First(p => p.Value == dataType).Key}{(index == 0 ? " FIRST" : index == -1 ? "" : " AFTER " + table.Columns[index - 1].Name)};");
             return newColumn;
         }
 
