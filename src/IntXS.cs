@@ -3,7 +3,8 @@
  * text digit by digit, as done by hand. The operators turn operands into strings, call the static
  * string routines and wrap the answer in a new instance. Add and Subtract handle signs by trimming
  * '-' and calling each other; Multiply trims the signs, builds on Add and signs the product, Pow
- * builds on Multiply, and division on comparison, + and -. Comparison and equality read the text directly, so they rely on it being canonical.
+ * builds on Multiply, and division on comparison, + and -. Comparison and equality read the text
+ * directly, so they rely on it being canonical.
  */
 using System;
 
