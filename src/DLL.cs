@@ -39,20 +39,19 @@ namespace RENVEVIK
 
             foreach (Type type in assembly.GetTypes())
             {
-                // Skip interface types.
-                if (type.IsInterface)
+                // Skip interface and abstract types, which cannot be created.
+                if (type.IsInterface || type.IsAbstract)
                     continue;
 
                 // Check if the type implements the requested interface.
                 if (typeof(T).IsAssignableFrom(type))
                 {
-                    // A null constructor_params selects the parameterless constructor; a matching
-                    // abstract class makes CreateInstance throw.
+                    // A null constructor_params selects the parameterless constructor.
                     return (T)Activator.CreateInstance(type, constructor_params);
                 }
             }
             
-            // Reached when no non-interface type matches T.
+            // Reached when no concrete type matches T.
             throw new NotImplementedException("The desired type or interface is not implemented by the provided DLL.");
         }
 
@@ -70,8 +69,8 @@ namespace RENVEVIK
 
             foreach (Type type in assembly.GetTypes())
             {
-                // Skip interface types.
-                if (type.IsInterface)
+                // Skip interface and abstract types, which cannot be created.
+                if (type.IsInterface || type.IsAbstract)
                     continue;
 
                 // Check if the type implements the requested interface.

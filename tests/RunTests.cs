@@ -14,6 +14,14 @@ namespace RENVEVIK.Tests
         string Greet();
     }
 
+    /// <summary>
+    /// Listed before the greeters, so the DLL loader meets an abstract implementation first.
+    /// </summary>
+    public abstract class GreeterBase : IGreeter
+    {
+        public abstract string Greet();
+    }
+
     public class EnglishGreeter : IGreeter
     {
         public string Greet() { return "hello"; }
