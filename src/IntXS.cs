@@ -99,8 +99,8 @@ namespace RENVEVIK
         public static bool operator ==(IntXS first, IntXS second)
         {
             // Equality is exact text equality, so it matches numeric equality only for canonical
-            // text.
-            return first.ToString() == second.ToString();
+            // text; null equals only null.
+            return Equals(first, second);
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace RENVEVIK
         /// </returns>
         public static bool operator !=(IntXS first, IntXS second)
         {
-            return first.ToString() != second.ToString();
+            return !Equals(first, second);
         }
 
         /// <summary>
@@ -357,6 +357,8 @@ namespace RENVEVIK
         /// </returns>
         public static IntXS operator /(IntXS first, IntXS second)
         {
+            if (second == 0)
+                throw new DivideByZeroException();
             // A negative divisor divides the negated operands instead, whose quotient rounds down
             // the same way.
             if (second < 0)
@@ -364,7 +366,7 @@ namespace RENVEVIK
             // The quotient comes from doubling a copy of the divisor, and the count with it, while
             // first is larger, then taking off one divisor at a time while the copy exceeds first.
             IntXS secondTemp = new IntXS(second.ToString());
-            int result = 1;
+            IntXS result = 1;
 
             while (first > secondTemp)
             {
@@ -378,7 +380,7 @@ namespace RENVEVIK
             while (secondTemp > first)
             {
                 secondTemp -= second;
-                result--;
+                result -= 1;
             }
 
             return new IntXS(result.ToString());

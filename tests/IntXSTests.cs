@@ -1,3 +1,4 @@
+using System;
 using RENVEVIK;
 using Xunit;
 
@@ -16,6 +17,7 @@ namespace RENVEVIK.Tests
             Assert.True((IntXS)20 / 3 == 6);
             Assert.True(((IntXS)3 ^ 4) == 81);
             Assert.True(a < b && b > a && a != b);
+            Assert.True(a != null && !(a == null));
             Assert.Equal(-1, a.CompareTo(b));
             Assert.True(((IntXS)(-25)).CompareTo((IntXS)(-31)) > 0);
             Assert.True((a + b).Equals("125"));
@@ -52,6 +54,13 @@ namespace RENVEVIK.Tests
             Assert.True((IntXS)(-20) / 3 == -7);
             Assert.True((IntXS)20 / -3 == -7);
             Assert.True((IntXS)(-20) / -3 == 6);
+        }
+
+        [Fact]
+        public void DivisionGivesQuotientsPastIntAndRefusesZero()
+        {
+            Assert.True(new IntXS("4294967296") / 1 == new IntXS("4294967296"));
+            Assert.Throws<DivideByZeroException>(() => (IntXS)5 / 0);
         }
     }
 }
