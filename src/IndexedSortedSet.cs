@@ -21,6 +21,9 @@ namespace RENVEVIK
 
         public void Add(T item)
         {
+            // Every index is checked before any is changed, so a refused item is left in none.
+            if (indexedLists.Any(pair => pair.Value.ContainsKey(typeof(T).GetProperty(pair.Key).GetValue(item, null))))
+                throw new System.ArgumentException("An item with the same value on an indexed property has already been added.");
             foreach (System.Collections.Generic.KeyValuePair<string, System.Collections.Generic.SortedDictionary<object, object>> pair in indexedLists)
             {
                 // SortedDictionary.Add throws on a key already present, so no two items may share

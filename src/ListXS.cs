@@ -23,7 +23,7 @@ namespace RENVEVIK
             EventArgs args = EventArgs.Empty;
             if (element != null)
                 args = new EventArgs_Object(element);
-            ElementAdded?.BeginInvoke(this, args, null, null); 
+            BeginInvokeEach(ElementAdded, this, args);
         }
         public event EventHandler ElementRemoved;
         public void OnElementRemoved(T element)
@@ -31,7 +31,7 @@ namespace RENVEVIK
             EventArgs args = EventArgs.Empty;
             if (element != null)
                 args = new EventArgs_Object(element);
-            ElementRemoved?.BeginInvoke(this, args, null, null);
+            BeginInvokeEach(ElementRemoved, this, args);
         }
         public event EventHandler ElementReplaced;
         public void OnElementReplaced(T element)
@@ -39,7 +39,7 @@ namespace RENVEVIK
             EventArgs args = EventArgs.Empty;
             if (element != null)
                 args = new EventArgs_Object(element);
-            ElementReplaced?.BeginInvoke(this, args, null, null);
+            BeginInvokeEach(ElementReplaced, this, args);
         }
         public event EventHandler BeforeChange;
         /// <summary>
@@ -52,7 +52,7 @@ namespace RENVEVIK
                 args = new EventArgs_Object(oldValue, newValue);
             if (sender == null)
                 sender = this;
-            BeforeChange?.BeginInvoke(this, args, null, null);
+            BeginInvokeEach(BeforeChange, sender, args);
         }
         public event EventHandler AfterChange;
         public void OnAfterChange(IChangeNotifying sender = null, object oldValue = null, object newValue = null)
@@ -62,9 +62,20 @@ namespace RENVEVIK
                 args = new EventArgs_Object(oldValue, newValue);
             if (sender == null)
                 sender = this;
-            AfterChange?.BeginInvoke(this, args, null, null);
+            BeginInvokeEach(AfterChange, sender, args);
         }
 
+
+        /// <summary>
+        /// BeginInvoke takes a delegate with one target only, so each handler is started on its
+        /// own.
+        /// </summary>
+        static void BeginInvokeEach(EventHandler handlers, object sender, EventArgs args)
+        {
+            if (handlers != null)
+                foreach (EventHandler handler in handlers.GetInvocationList())
+                    handler.BeginInvoke(sender, args, null, null);
+        }
 
         /// <summary>
         /// Permissions starts at Remove; the indexer and Count check it again on every access.

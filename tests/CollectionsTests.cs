@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Threading;
 using RENVEVIK;
 using Tools;
@@ -51,6 +52,8 @@ namespace RENVEVIK.Tests
             Assert.Equal(1, set.Count);
 
             Assert.Throws<ArgumentException>(() => set.Add(new Item { Id = 3, Name = "two" }));
+            set.Add(new Item { Id = 3, Name = "three" });
+            Assert.Equal(2, set.Count);
         }
 
         [Fact]
@@ -78,17 +81,37 @@ namespace RENVEVIK.Tests
         {
             var list = new ListXS<string>();
             object received = null;
-            var raised = new ManualResetEventSlim();
+            var raised = new CountdownEvent(2);
             list.ElementAdded += (sender, e) =>
             {
                 received = ((EventArgs_Object)e).Value;
-                raised.Set();
+                raised.Signal();
             };
+            list.ElementAdded += (sender, e) => raised.Signal();
 
             list.OnElementAdded("x");
 
             Assert.True(raised.Wait(TimeSpan.FromSeconds(10)));
             Assert.Equal("x", received);
+        }
+
+        [Fact]
+        public void ListXSHandsTheGivenSenderToItsChangeHandlers()
+        {
+            var list = new ListXS<int>();
+            var source = new ListXS<int>();
+            var senders = new BlockingCollection<object>();
+            list.BeforeChange += (sender, e) => senders.Add(sender);
+            list.AfterChange += (sender, e) => senders.Add(sender);
+
+            list.OnBeforeChange(source, 1, 2);
+            list.OnAfterChange(source, 1, 2);
+
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(senders.TryTake(out object sender, 10000));
+                Assert.Same(source, sender);
+            }
         }
     }
 }
