@@ -582,9 +582,9 @@ namespace RENVEVIK.DB
         /// </summary>
         public override void Dispose()
         {
-            // Only raises the flag that ends the expiry loop. The backend itself is not disposed
-            // here.
+            // Raises the flag that ends the expiry loop and disposes the backend.
             disposing = true;
+            actual.Dispose();
         }
     }
     /// <summary>

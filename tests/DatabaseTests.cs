@@ -91,12 +91,13 @@ namespace RENVEVIK.Tests
         [Fact]
         public void AccessChecks()
         {
-            Assert.False(db.HasReadAccess());
+            Assert.True(db.HasReadAccess());
             Assert.True(db.HasWriteAccess());
             Assert.Empty(db.Tables);
 
             MakePeople();
             Assert.True(db.HasReadAccess());
+            Assert.True(db.HasWriteAccess());
         }
 
         [Fact]
@@ -119,6 +120,11 @@ namespace RENVEVIK.Tests
             Assert.Equal(2, people.Rows.Length);
             Assert.Equal("bob", people[2]["name"]);
             Assert.Equal(new DateTime(2000, 1, 2), people[2][columns[2]]);
+            Assert.Equal(new object[] { 2 }, db.GetRows(people, 0, 1, columns[0]).Select(r => r[0]));
+
+            db.RunCommand("CREATE TABLE measures (f FLOAT, d DOUBLE, n DECIMAL(10,2), t TIMESTAMP NULL);");
+            Assert.Equal(new[] { typeof(float), typeof(double), typeof(decimal), typeof(DateTime) },
+                db["measures"].Columns.Select(c => c.Type));
         }
 
         [Fact]
@@ -155,6 +161,14 @@ namespace RENVEVIK.Tests
             Assert.Equal(new[] { "persons" }, db.Tables.Select(t => t.Name));
         }
 
+        [Fact]
+        public void EditTableDropsAddsAndOrdersColumns()
+        {
+            db.RunCommand("CREATE TABLE t (a INT, b TEXT);");
+            db.EditTable(db["t"], null, new[] { "c", "b" }, new[] { typeof(int), typeof(string) });
+            Assert.Equal(new[] { "c", "b" }, Names(db["t"].Columns));
+        }
+
         [Theory]
         [InlineData("id INT PRIMARY KEY")]
         [InlineData("id INT")]
@@ -163,7 +177,7 @@ namespace RENVEVIK.Tests
             db.RunCommand($"CREATE TABLE t ({idColumn}, name TEXT, score INT);");
             Table table = db["t"];
             table.New_Row(new object[] { 1, "ann", 10 });
-            table.New_Row(new object[] { 2, "bob", 20 });
+            table.New_Row(new object[] { 2, "bob", null });
 
             Row row = db["t"].Rows.Single(r => (int)r[0] == 2);
             row["name"] = "bea";
@@ -197,6 +211,21 @@ namespace RENVEVIK.Tests
                 Assert.Equal("amy", xs["people"][1]["name"]);
                 Assert.Equal(new[] { "id", "name", "born", "note" }, Names(xs.Tables.Single().Columns));
             }
+
+            new XS_Database(typeof(DisposeCountingDatabase), connection).Dispose();
+            Assert.Equal(1, DisposeCountingDatabase.Disposed);
+        }
+
+        /// <summary>
+        /// A backend that counts its Dispose calls, to see that the wrapper hands them on.
+        /// </summary>
+        public class DisposeCountingDatabase : MySQLDatabase
+        {
+            public static int Disposed;
+
+            public DisposeCountingDatabase(string connectionString) : base(connectionString) { }
+
+            public override void Dispose() { Disposed++; }
         }
     }
 }

@@ -70,7 +70,7 @@ namespace RENVEVIK.DB
             }
         }
 
-        public override bool HasReadAccess() { try { RunQuery($"SELECT * FROM {Tables[0].Name} LIMIT 1"); return true; } catch { return false; } }
+        public override bool HasReadAccess() { try { Table[] tables = Tables; if (tables.Length > 0) RunQuery($"SELECT * FROM {tables[0].Name} LIMIT 1"); return true; } catch { return false; } }
 
         public override bool HasWriteAccess()
         {
@@ -90,7 +90,9 @@ namespace RENVEVIK.DB
             foreach (Table table in tables)
             {
                 // If the table exists, nag the server for insert rights instead of checking if it can be created.
-                Object[][] result = RunQuery("SELECT isnull(has_perms_by_name('" + MySqlHelper.EscapeString(table.Name) + "', 'OBJECT', 'INSERT'), 0)");
+                Object[][] result = RunQuery("SELECT EXISTS(SELECT 1 FROM information_schema.USER_PRIVILEGES WHERE PRIVILEGE_TYPE = 'INSERT' UNION ALL " +
+                    "SELECT 1 FROM information_schema.SCHEMA_PRIVILEGES WHERE PRIVILEGE_TYPE = 'INSERT' AND DATABASE() LIKE TABLE_SCHEMA UNION ALL " +
+                    "SELECT 1 FROM information_schema.TABLE_PRIVILEGES WHERE PRIVILEGE_TYPE = 'INSERT' AND TABLE_SCHEMA = DATABASE() AND TABLE_NAME = '" + MySqlHelper.EscapeString(table.Name) + "')");
                 try { if (result[0][0].ToString() != "1") return false; }
                 catch (Exception ex) { throw new Exception("Unable to confirm write access. See inner exception for details.", ex); }
             }
@@ -114,7 +116,9 @@ namespace RENVEVIK.DB
 
             {"TINYINT UNSIGNED", typeof(byte)}, {"SMALLINT UNSIGNED", typeof(ushort)}, {"MEDIUMINT UNSIGNED", typeof(UInt24)}, {"INT UNSIGNED", typeof(uint)}, {"BIGINT UNSIGNED", typeof(ulong)},
 
-            {"DATETIME", typeof(DateTime)}, {"DATE", typeof(DateTime)},
+            {"FLOAT", typeof(float)}, {"DOUBLE", typeof(double)}, {"DECIMAL", typeof(decimal)},
+
+            {"DATETIME", typeof(DateTime)}, {"DATE", typeof(DateTime)}, {"TIMESTAMP", typeof(DateTime)},
 
             {"BOOLEAN", typeof(bool)}, {"BIT", typeof(bool)}
         };
@@ -347,7 +351,7 @@ namespace RENVEVIK.DB
             {
                 for (int i = 0; i < columns.Length; i++)
                 {
-                    cmd += $"{columns[i].Name}=@p{parameters.Count} AND ";
+                    cmd += $"{columns[i].Name}<=>@p{parameters.Count} AND ";
                     parameters.Add(toEdit[i]);
                 }
                 cmd = cmd.Remove(cmd.Length - 5, 5);
@@ -382,7 +386,7 @@ namespace RENVEVIK.DB
             Column[] newCols = new Column[columnNames.Length];
             
             for (int i = 0; i < columnNames.Length; i++)
-                new Column_Actual(toEdit, columnTypes[i], columnNames[i], false, true);
+                newCols[i] = new Column_Actual(toEdit, columnTypes[i], columnNames[i], false, true);
 
             List<Column> common = new List<Column>();
             List<Column> toNew = new List<Column>();
@@ -397,7 +401,7 @@ namespace RENVEVIK.DB
             foreach (Column col in toNew) RunCommand($"ALTER TABLE {toEdit.Name} ADD COLUMN {col.Name} {SQL_to_NET_types.First(p => p.Value == col.Type).Key};");
             foreach (Column col in toDrop) RunCommand($"ALTER TABLE {toEdit.Name} DROP COLUMN {col.Name};");
 
-            for (int i = newCols.Length - 1; i >= 0; i--) RunCommand($"ALTER TABLE {toEdit.Name} CHANGE COLUMN {newCols[i].Name} {SQL_to_NET_types.First(p => p.Value == newCols[i].Type).Key} FIRST;");
+            for (int i = newCols.Length - 1; i >= 0; i--) RunCommand($"ALTER TABLE {toEdit.Name} MODIFY COLUMN {newCols[i].Name} {SQL_to_NET_types.First(p => p.Value == newCols[i].Type).Key} FIRST;");
         }
 
         internal override Column[] GetColumns(Table table)
@@ -437,6 +441,8 @@ namespace RENVEVIK.DB
             String q = $"SELECT * FROM {table.Name}";
             if (sortBy != null) q += $" ORDER BY {sortBy.Name} {sortOrder}";
             if (limit > 0) q += $" LIMIT {limit}";
+            else if (offset > 0) q += $" LIMIT {ulong.MaxValue}";
+            if (offset > 0) q += $" OFFSET {offset}";
             q += ";";
             Object[][] values = RunQuery(q);
             Row[] rows = new Row_Actual[values.Length - defaultIndex];
@@ -470,7 +476,7 @@ namespace RENVEVIK.DB
             {
                 Object val = values[i];
                 if (cols[i].Type == typeof(String))
-                    parameters[i] = Convert.ToString(val);
+                    parameters[i] = val == null ? null : Convert.ToString(val);
                 else
                     parameters[i] = val;
                 command += $"@p{i},";
