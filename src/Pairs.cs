@@ -19,21 +19,18 @@ namespace RENVEVIK
         public TValue Value { get => value; set => this.value = value; }
     }
 
-    /// <summary>
-    /// ValueType is a type parameter name here, not a constraint.
-    /// </summary>
-    public class StrictPair<ValueType, TValue>
+    public class StrictPair<TKey, TValue>
     {
-        private ValueType key;
+        private TKey key;
         private TValue value;
 
-        public StrictPair(ValueType key, TValue value)
+        public StrictPair(TKey key, TValue value)
         {
             this.key = key;
             this.value = value;
         }
 
-        public ValueType Key { get => key; }
+        public TKey Key { get => key; }
         public TValue Value { get => value; set => this.value = value; }
     }
 }
