@@ -17,7 +17,7 @@ namespace RENVEVIK
             string binary = Convert.ToString(number, 2);
 
             // Pad the binary string with leading zeros to make it 64 bits wide.
-            return binary.PadLeft((int)length, '0');
+            return binary.PadLeft(length, '0');
         }
         
         public static bool[] ToBoolArray(long number)
@@ -43,7 +43,7 @@ namespace RENVEVIK
         public static long FromBinaryString(string binaryString)
         {
             // Pad the input string with leading zeros to ensure it is 64 characters wide.
-            binaryString = binaryString.PadLeft((int)length, '0');
+            binaryString = binaryString.PadLeft(length, '0');
 
             // Convert the binary string to an Int64.
             return Convert.ToInt64(binaryString, 2);
