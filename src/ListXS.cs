@@ -101,7 +101,7 @@ namespace RENVEVIK
                 if (Permissions == PermissionsEnum.Replace)
                     collection[index] = value;
                 else
-                    throw new System.InvalidOperationException("Replace forbidden."); ;
+                    throw new System.InvalidOperationException("Replace forbidden.");
             }
         }
 
