@@ -3,19 +3,20 @@
  * that property's value. The constructor fixes the property names; Add and Remove read each named
  * property from the item by reflection and use its value as the key in that property's dictionary.
  */
+using System.Collections.Generic;
 using System.Linq;
 
 namespace RENVEVIK
 {
     public class IndexedSortedSet<T>
     {
-        private System.Collections.Generic.Dictionary<string, System.Collections.Generic.SortedDictionary<object, object>> indexedLists = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.SortedDictionary<object, object>>();
+        private Dictionary<string, SortedDictionary<object, object>> indexedLists = new Dictionary<string, SortedDictionary<object, object>>();
 
         public IndexedSortedSet(string[] indeces)
         {
             foreach (string index in indeces)
             {
-                indexedLists.Add(index, new System.Collections.Generic.SortedDictionary<object, object>());
+                indexedLists.Add(index, new SortedDictionary<object, object>());
             }
         }
 
@@ -24,7 +25,7 @@ namespace RENVEVIK
             // Every index is checked before any is changed, so a refused item is left in none.
             if (indexedLists.Any(pair => pair.Value.ContainsKey(typeof(T).GetProperty(pair.Key).GetValue(item, null))))
                 throw new System.ArgumentException("An item with the same value on an indexed property has already been added.");
-            foreach (System.Collections.Generic.KeyValuePair<string, System.Collections.Generic.SortedDictionary<object, object>> pair in indexedLists)
+            foreach (KeyValuePair<string, SortedDictionary<object, object>> pair in indexedLists)
             {
                 // SortedDictionary.Add throws on a key already present, so no two items may share
                 // a value on any indexed property.
@@ -34,7 +35,7 @@ namespace RENVEVIK
 
         public void Remove(T item)
         {
-            foreach (System.Collections.Generic.KeyValuePair<string, System.Collections.Generic.SortedDictionary<object, object>> pair in indexedLists)
+            foreach (KeyValuePair<string, SortedDictionary<object, object>> pair in indexedLists)
             {
                 pair.Value.Remove(typeof(T).GetProperty(pair.Key).GetValue(item, null));
             }
