@@ -411,26 +411,25 @@ namespace RENVEVIK.DB
             for (int i = defaultIndex; i < result.Length; i++)
             {
                 Object[] current = result[i];
-                int ki = 3, ni = 2, fi = 0, ti = 1;
+                int keyIndex = 3, nullIndex = 2, fieldIndex = 0, typeIndex = 1;
                 Type dt;
                 
                 if (HeadersInResults)
                 {
-                    ki = Array.FindIndex(result[0], p => p.ToString().ToUpper() == "KEY");
-                    ni = Array.FindIndex(result[0], p => p.ToString().ToUpper() == "NULL");
-                    fi = Array.FindIndex(result[0], p => p.ToString().ToUpper() == "FIELD");
-                    ti = Array.FindIndex(result[0], p => p.ToString().ToUpper() == "TYPE");
+                    keyIndex = Array.FindIndex(result[0], p => p.ToString().ToUpper() == "KEY");
+                    nullIndex = Array.FindIndex(result[0], p => p.ToString().ToUpper() == "NULL");
+                    fieldIndex = Array.FindIndex(result[0], p => p.ToString().ToUpper() == "FIELD");
+                    typeIndex = Array.FindIndex(result[0], p => p.ToString().ToUpper() == "TYPE");
                 }
 
-                bool primary = current[ki].ToString().ToUpper() == "PRI";
-                bool nullable = current[ni].ToString().ToUpper() == "YES";
-                String name = current[fi].ToString();
-                String type = current[ti].ToString().Contains('(') ? current[ti].ToString().Split('(')[0] + current[ti].ToString().Split(')').Last() :
-                                                                     current[ti].ToString();
+                bool primary = current[keyIndex].ToString().ToUpper() == "PRI";
+                bool nullable = current[nullIndex].ToString().ToUpper() == "YES";
+                String name = current[fieldIndex].ToString();
+                String type = current[typeIndex].ToString().Contains('(') ? current[typeIndex].ToString().Split('(')[0] + current[typeIndex].ToString().Split(')').Last() :
+                                                                     current[typeIndex].ToString();
                 dt = SQL_to_NET_types[type.ToUpper()];
 
-                Column column = new Column_Actual(table, dt, name, primary, nullable);
-                columns[i - defaultIndex] = column;
+                columns[i - defaultIndex] = new Column_Actual(table, dt, name, primary, nullable);
             }
             return columns;
         }
@@ -448,8 +447,7 @@ namespace RENVEVIK.DB
             Row[] rows = new Row_Actual[values.Length - defaultIndex];
             for (int i = defaultIndex; i < values.Length; i++)
             {
-                Row row = new Row_Actual(table, values[i]);
-                rows[i - defaultIndex] = row;
+                rows[i - defaultIndex] = new Row_Actual(table, values[i]);
             }
             return rows;
         }
