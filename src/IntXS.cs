@@ -383,7 +383,7 @@ namespace RENVEVIK
                 result -= 1;
             }
 
-            return new IntXS(result.ToString());
+            return result;
         }
 
         /// <summary>
@@ -467,8 +467,7 @@ namespace RENVEVIK
         {
             // obj is cast with as, so an argument that is not an IntXS becomes null and its
             // ToString call throws.
-            IntXS intxs = this, intX = obj as IntXS;
-            string a = intxs.ToString(), b = intX.ToString();
+            string a = ToString(), b = (obj as IntXS).ToString();
             if (a == b)
                 return 0;
             else if (a.StartsWith("-") && !b.StartsWith("-"))
