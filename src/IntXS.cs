@@ -11,10 +11,10 @@ using System;
 namespace RENVEVIK
 {
     /// <summary>
-    /// IntXS is an infinitly large Integer 
+    /// IntXS is an infinitely large Integer 
     /// (Extra Size Integer). The functions
-    /// avable for this Integer are: add,
-    /// subtract, multipply, divide, equal,
+    /// available for this Integer are: add,
+    /// subtract, multiply, divide, equal,
     /// not equal, lessThan, greaterThan,
     /// toString, compareTo.
     /// </summary>
@@ -132,10 +132,10 @@ namespace RENVEVIK
         }
 
         /// <summary>
-        /// Adds the specified a.
+        /// Adds two numbers given as decimal text.
         /// </summary>
-        /// <param name="a">a.</param>
-        /// <param name="b">The b.</param>
+        /// <param name="a">The first addend.</param>
+        /// <param name="b">The second addend.</param>
         /// <returns>The result of the operation.</returns>
         public static string Add(string a, string b)
         {
@@ -205,10 +205,10 @@ namespace RENVEVIK
         }
 
         /// <summary>
-        /// Subtracts the specified a.
+        /// Subtracts b from a, both given as decimal text.
         /// </summary>
-        /// <param name="a">a.</param>
-        /// <param name="b">The b.</param>
+        /// <param name="a">The number to subtract from.</param>
+        /// <param name="b">The number to subtract.</param>
         /// <returns>The result of the operation.</returns>
         public static string Subtract(string a, string b)
         {
@@ -288,10 +288,10 @@ namespace RENVEVIK
         }
 
         /// <summary>
-        /// Multiplies the specified a.
+        /// Multiplies two numbers given as decimal text.
         /// </summary>
-        /// <param name="a">a.</param>
-        /// <param name="b">The b.</param>
+        /// <param name="a">The first factor.</param>
+        /// <param name="b">The second factor.</param>
         /// <returns>The result of the operation.</returns>
         public static string Multiply(string a, string b)
         {
@@ -400,10 +400,10 @@ namespace RENVEVIK
         }
 
         /// <summary>
-        /// Pows the specified a.
+        /// Raises a to the power pow, both given as decimal text.
         /// </summary>
-        /// <param name="a">a.</param>
-        /// <param name="pow">The pow.</param>
+        /// <param name="a">The base.</param>
+        /// <param name="pow">The exponent.</param>
         /// <returns>The result of the operation.</returns>
         public static string Pow(string a, string pow)
         {
@@ -431,9 +431,9 @@ namespace RENVEVIK
         }
 
         /// <summary>
-        /// Twoes the pow x.
+        /// Raises 2 to the power x, given as decimal text.
         /// </summary>
-        /// <param name="x">The x.</param>
+        /// <param name="x">The exponent.</param>
         /// <returns>The result of the operation.</returns>
         public static string TwoPowX(string x)
         {
@@ -459,9 +459,9 @@ namespace RENVEVIK
         }
 
         /// <summary>
-        /// Compares to.
+        /// Compares this number with another IntXS.
         /// </summary>
-        /// <param name="obj">The OBJ.</param>
+        /// <param name="obj">The IntXS to compare with.</param>
         /// <returns>The number which is used in sorting between -1 and 1.</returns>
         public int CompareTo(object obj)
         {
@@ -511,7 +511,7 @@ namespace RENVEVIK
         /// <summary>
         /// Determines whether the specified <see cref="System.Object" /> is equal to this instance.
         /// </summary>
-        /// <param name="obj">The OBJ.</param>
+        /// <param name="obj">The object to compare with.</param>
         /// <returns>
         ///   <c>true</c> if the specified <see cref="System.Object" /> is equal to this instance; otherwise, <c>false</c>.
         /// </returns>
