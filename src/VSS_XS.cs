@@ -97,7 +97,7 @@ namespace RENVEVIK {
         void NewWindow3([In, Out, MarshalAs(UnmanagedType.IDispatch)] ref object ppDisp, [In, Out] ref bool Cancel, [In] uint dwFlags, [In, MarshalAs(UnmanagedType.BStr)] string bstrUrlContext, [In, MarshalAs(UnmanagedType.BStr)] string bstrUrl);
     }
     /// <summary>
-    /// Describes the revelant permissions for Access Control Lists.
+    /// Describes the relevant permissions for Access Control Lists.
     /// </summary>
     public enum PermissionsEnum { View, Add, Replace, Remove }
 
@@ -136,7 +136,7 @@ namespace RENVEVIK.DB
     public class XS_Database : Database, I_EventDatabase, I_ManagedDatabase
     {
         /// <summary>
-        /// True when this Database is beeing disposed.
+        /// True when this Database is being disposed.
         /// </summary>
         bool disposing = false;
         /// <summary>
@@ -893,7 +893,7 @@ namespace RENVEVIK.DB
         /// <summary>
         /// Gets a Row from this table by looking for its key in its key column.
         /// </summary>
-        /// <param name="key">The to search for.</param>
+        /// <param name="key">The key to search for.</param>
         /// <returns>The Row containing the key.</returns>
         public Row this[object key] { get { return Rows.First(p => p[Array.FindIndex(Columns, q => q.IsKey)].Equals(key)); } }
         /// <summary>
@@ -939,7 +939,7 @@ namespace RENVEVIK.DB
     public abstract class Row
     {
         /// <summary>
-        /// The database that owns the containing Table of this Row.
+        /// The Table that owns this Row.
         /// </summary>
         protected Table owner;
         /// <summary>
