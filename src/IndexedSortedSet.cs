@@ -27,8 +27,6 @@ namespace RENVEVIK
                 throw new System.ArgumentException("An item with the same value on an indexed property has already been added.");
             foreach (KeyValuePair<string, SortedDictionary<object, object>> pair in indexedLists)
             {
-                // SortedDictionary.Add throws on a key already present, so no two items may share
-                // a value on any indexed property.
                 pair.Value.Add(typeof(T).GetProperty(pair.Key).GetValue(item, null), item);
             }
         }
